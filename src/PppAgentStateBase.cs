@@ -6,7 +6,7 @@ namespace Omron.Cxmw.Modules.Ppp
     /// <summary>
     /// Base class of event handler.
     /// </summary>
-    abstract public class PppAgentStateBase
+    abstract public class PppAgentStateBase : IPppAgentState
     {
         protected PppAgentContextBase context;
 

@@ -131,6 +131,44 @@ namespace Omron.Cxmw.Modules.Ppp
 
         #region override method
         /// <summary>
+        /// Dispatches a message to the handler of the current state by its event type.
+        /// </summary>
+        /// <param name="message">The message.</param>
+        protected override void OnMessage(IMessage message)
+        {
+            IPppAgentState state = mContext.CurrentState;
+            switch ((PppAgentEvent)message.EventType)
+            {
+                case PppAgentEvent.ApiRasConnect:
+                    state.OnApiRasConnect();
+                    break;
+                case PppAgentEvent.ApiRasDisconnect:
+                    state.OnApiRasDisconnect();
+                    break;
+                case PppAgentEvent.DeviceDisconnected:
+                    state.OnDeviceDisconnected();
+                    break;
+                case PppAgentEvent.DeviceUninstalled:
+                    state.OnUninstalled();
+                    break;
+                case PppAgentEvent.RasConnected:
+                    state.OnRasConnected();
+                    break;
+                case PppAgentEvent.RasConnectionAccepted:
+                    state.OnRasConnectionAccepted();
+                    break;
+                case PppAgentEvent.RasConnectionRejected:
+                    state.OnRasConnectionRejected();
+                    break;
+                case PppAgentEvent.RasDisconnected:
+                    state.OnRasDisconnected();
+                    break;
+                case PppAgentEvent.RasFailed:
+                    state.OnRasFailed(message.Args[0]);
+                    break;
+            }
+        }
+        /// <summary>
         /// Releases resources used by the <see cref="PppAgentBase"/>.
         /// </summary>
         /// <param name="disposing">Specified whether Dispose method was called.</param>

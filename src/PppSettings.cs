@@ -17,9 +17,10 @@ namespace Omron.Cxmw.Modules.Ppp
         public PppSettings()
         {
             PppLogger.SettingsTrace.Trace("PppSettings Loading xml file.");
-            // The folder value is joined without a separator, so it must end with a backslash.
+            // The folder value is joined without a separator, so it must end with one; the folder
+            // and file names are joined with the platform's separator.
             string path = System.Environment.GetEnvironmentVariable("SystemFolder_Omron", System.EnvironmentVariableTarget.Machine);
-            path += "PppService\\Omron.Cxmw.Modules.Ppp.PppSettings.xml";
+            path += Path.Combine("PppService", "Omron.Cxmw.Modules.Ppp.PppSettings.xml");
             if (File.Exists(path) == false)
             {
                 // Missing file gives code 257; unreadable or malformed content gives 258.

@@ -90,17 +90,17 @@ namespace Example
             Console.WriteLine("status: " + agent.Status);
 
             PrintRoutes("after the first poll", WaitForRoutes(table => table.Count == networkCount));
-            foreach (KeyValuePair<string, List<string>> e in networks)
+            if (networkCount > 0)
             {
-                string[] network = e.Value[0].Split('/');
+                string gateway = args[5].Split('=')[0];
+                string[] network = networks[gateway][0].Split('/');
                 byte[] bytes = IPAddress.Parse(network[0]).GetAddressBytes();
                 bytes[2]++;
-                e.Value[0] = new IPAddress(bytes) + "/" + network[1];
-                NetworkBrowser.SetNetworks(e.Key, e.Value.ToArray());
-                Console.WriteLine("network changed: " + e.Key + " " + e.Value[0]);
+                networks[gateway][0] = new IPAddress(bytes) + "/" + network[1];
+                NetworkBrowser.SetNetworks(gateway, networks[gateway].ToArray());
+                Console.WriteLine("network changed: " + gateway + " " + networks[gateway][0]);
                 IPAddress changed = IPRoutingTable.ToNetworkAddress(new IPAddress(bytes), IPAddress.Parse(network[1]));
                 PrintRoutes("after the next poll", WaitForRoutes(table => table.Count == networkCount && Has(table, changed)));
-                break;
             }
 
             agent.PostMessage(new ApiRasDisconnectMessage());

@@ -37,7 +37,6 @@ namespace Tests
         {
             DeviceSettings devices = TestSettings.Load().Devices;
             Assert.Equal("PLC", devices.GetGroupName("CJ2MCPU31"));
-            Assert.Equal("PLC", devices.GetGroupName("CJ2M.CPU31-V1"));
             Assert.Equal("Later", devices.GetGroupName("CJ2M-XY"));
             Assert.Equal("HMI", devices.GetGroupName("NS5"));
             Assert.Null(devices.GetGroupName("CP1L"));

@@ -14,12 +14,12 @@ namespace Example
             base(group, device, setting)
         {
             Ras = new RasConnection(AgentName, host, guest);
-            DisconnectedState disconnected = new DisconnectedState(this);
-            AddState(PppAgentStatus.Disconnected.ToString(), disconnected);
-            AddState(PppAgentStatus.Connecting.ToString(), new ConnectingState(this));
-            AddState(PppAgentStatus.Connected.ToString(), new ConnectedState(this));
-            AddState(PppAgentStatus.Disconnecting.ToString(), new DisconnectingState(this));
-            CurrentState = disconnected;
+            UsbAgentState[] states = { new DisconnectedState(this), new ConnectingState(this), new ConnectedState(this), new DisconnectingState(this) };
+            foreach (UsbAgentState state in states)
+            {
+                AddState(state.StateName, state);
+            }
+            CurrentState = states[0];
         }
     }
 

@@ -54,6 +54,7 @@ namespace Omron.Cxmw.Modules.Ppp
         private INetworkBrowser browser;
         private NetworkCollection networks;
         private INetworkBrowserFactory browserFactory;
+        private int executing;
         /// <summary>
         /// Keyed by gateway name, one list of routes per gateway; stays empty when the product has
         /// no routing settings, and then Start does nothing.
@@ -132,7 +133,9 @@ namespace Omron.Cxmw.Modules.Ppp
             PppLogger.IPRouting.Trace("Stopping.....");
             if (timer != null)
             {
-                timer.Dispose();
+                // Waits for a poll that is still running, so that it cannot add routes after they
+                // are deleted below.
+                timer.DisposeAsync().AsTask().Wait();
                 timer = null;
             }
 
@@ -153,6 +156,11 @@ namespace Omron.Cxmw.Modules.Ppp
         }
         private void Execute(Object obj)
         {
+            // A poll that is due while the last one still runs is skipped.
+            if (Interlocked.Exchange(ref executing, 1) == 1)
+            {
+                return;
+            }
             // All networks are refreshed first, so the routing pass below sees a consistent
             // snapshot.
             foreach(KeyValuePair<string, List<Route>> e in list)
@@ -210,6 +218,7 @@ namespace Omron.Cxmw.Modules.Ppp
                     }
                 }
             }
+            Interlocked.Exchange(ref executing, 0);
         }
         private void GetNetworks(string gateway)
         {
@@ -322,6 +331,7 @@ namespace Omron.Cxmw.Modules.Ppp
                 {
                     PppLogger.IPRouting.TraceWarning("ExecuteRouteCommand : route.exe failed.");
                 }
+                process.Dispose();
             }
             catch (Exception e)
             {

@@ -30,7 +30,7 @@ namespace Omron.Cxmw.Modules.Ppp
         /// <param name="subCode">Subcode.</param>
         /// <param name="detail">Detail code.</param>
         /// <param name="ex">Inner exception.</param>
-        public PppException(uint subCode, uint detail, Exception ex) : base(ex.Message)
+        public PppException(uint subCode, uint detail, Exception ex) : base(ex.Message, ex)
         {
             error = new ErrorInformation(subCode, detail,
                 "[Message]\n" + ex.Message + "\n\n[Source]\n" + ex.Source + "\n[\nStackTrace]\n" + ex.StackTrace);

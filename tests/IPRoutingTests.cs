@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
+using System.Threading.Tasks;
 using Omron.Cxmw.Modules.IPRouting;
 using Omron.Cxmw.Modules.Ppp;
 using Omron.Cxmw.Modules.SystemLibrary;
@@ -18,6 +19,7 @@ namespace Tests
         private class TestFactory : INetworkBrowserFactory
         {
             public Exception Error;
+            public INetworkBrowser Browser;
             public int Created;
 
             public INetworkBrowser CreateBrowser(string host, NetworkBrowseSecurities securities)
@@ -27,7 +29,40 @@ namespace Tests
                 {
                     throw Error;
                 }
-                return new NetworkBrowserFactory().CreateBrowser(host, securities);
+                return Browser ?? new NetworkBrowserFactory().CreateBrowser(host, securities);
+            }
+        }
+
+        /// <summary>
+        /// One network behind every gateway, whose address holds a poll until the gate opens.
+        /// </summary>
+        private class HeldNetwork : INetwork, INetworkBrowser
+        {
+            public ManualResetEventSlim Held = new ManualResetEventSlim();
+            public ManualResetEventSlim Gate = new ManualResetEventSlim();
+
+            public string InterfaceAddress
+            {
+                get
+                {
+                    Held.Set();
+                    Gate.Wait();
+                    return "10.1.0.1";
+                }
+            }
+
+            public string InterfaceSubnet
+            {
+                get { return "255.255.0.0"; }
+            }
+
+            public void Refresh()
+            {
+            }
+
+            public NetworkCollection GetNetworks(string gateway, bool refresh)
+            {
+                return new NetworkCollection(new List<INetwork> { this });
             }
         }
 
@@ -70,6 +105,22 @@ namespace Tests
             WaitForRoutes("10.1.0.0/255.255.0.0 127.0.0.2 127.0.0.1 30, 10.4.0.0/255.255.0.0 127.0.0.2 127.0.0.1 30");
 
             routing.Stop();
+            Assert.Equal("", Routes());
+        }
+
+        [Fact]
+        public void StopWaitsForARunningPollAndRemovesWhatItAdded()
+        {
+            HeldNetwork network = new HeldNetwork();
+            factory.Browser = network;
+            IPRouting routing = new IPRouting(settings, "CJ2M-CPU31", factory);
+            routing.Start("127.0.0.2", "127.0.0.1");
+            Assert.True(network.Held.Wait(5000));
+
+            Task stop = Task.Factory.StartNew(routing.Stop, TaskCreationOptions.LongRunning);
+            Assert.False(stop.Wait(300));
+            network.Gate.Set();
+            Assert.True(stop.Wait(5000));
             Assert.Equal("", Routes());
         }
 

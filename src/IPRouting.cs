@@ -59,7 +59,7 @@ namespace Omron.Cxmw.Modules.Ppp
         /// Keyed by gateway name, one list of routes per gateway; stays empty when the product has
         /// no routing settings, and then Start does nothing.
         /// </summary>
-        private Dictionary<string, List<Route>> list = new Dictionary<string, List<Route>>();
+        private Dictionary<string, List<Route>> gatewayRoutes = new Dictionary<string, List<Route>>();
         public IPRouting(PppSettings setting, string product) : this(setting, product, new NetworkBrowserFactory())
         {
         }
@@ -68,7 +68,7 @@ namespace Omron.Cxmw.Modules.Ppp
             PppLogger.IPRouting.Trace("Initilizing.....");
             timer = null;
             browser = null;
-            list.Clear();
+            gatewayRoutes.Clear();
             // A negative id means the product has no routing entry, leaving metric and interval at
             // zero and the gateway list empty.
             int routingId = setting.Devices.GetIPRoutingId(product);
@@ -80,7 +80,7 @@ namespace Omron.Cxmw.Modules.Ppp
                 {
                     // Duplicate gateway names in the settings make Dictionary.Add throw, so
                     // construction fails.
-                    list.Add(gw.Name, new List<Route>());
+                    gatewayRoutes.Add(gw.Name, new List<Route>());
                 }
             }
             browserFactory = (factory == null) ? new NetworkBrowserFactory() : factory;
@@ -91,7 +91,7 @@ namespace Omron.Cxmw.Modules.Ppp
             PppLogger.IPRouting.Trace("Starting.....");
             // With no gateways, neither the browser nor the timer is created, and Stop has nothing
             // to undo.
-            if (list.Count > 0)
+            if (gatewayRoutes.Count > 0)
             {
                 try
                 {
@@ -104,7 +104,7 @@ namespace Omron.Cxmw.Modules.Ppp
                     browser = null;
                     throw new PppException(0, (uint)(ErrorDetail.MODULE_INTERNAL | ErrorDetail.OSERR), Resources.IDS_E_NetworkBrowser, ex);
                 }
-                foreach (KeyValuePair<string, List<Route>> e in list)
+                foreach (KeyValuePair<string, List<Route>> e in gatewayRoutes)
                 {
                     // GetNetworks stores into the shared field, so networks must be read before
                     // the next gateway is queried.
@@ -121,10 +121,9 @@ namespace Omron.Cxmw.Modules.Ppp
                         r.GatewayIPAddress = IPAddress.Parse(hostIPAddress);
                     }
                 }
-                TimerCallback timerDelegate = new TimerCallback(Execute);
                 // The first poll runs after one second and then every interval milliseconds; an
                 // interval of zero means it runs only once.
-                timer = new Timer(timerDelegate, null, 1000, interval);
+                timer = new Timer(Execute, null, 1000, interval);
             }
             PppLogger.IPRouting.Trace("Started");
         }
@@ -141,7 +140,7 @@ namespace Omron.Cxmw.Modules.Ppp
 
             if (browser != null)
             {
-                foreach (KeyValuePair<string, List<Route>> e in list)
+                foreach (KeyValuePair<string, List<Route>> e in gatewayRoutes)
                 {
                     foreach(Route r in e.Value)
                     {
@@ -163,12 +162,12 @@ namespace Omron.Cxmw.Modules.Ppp
             }
             // All networks are refreshed first, so the routing pass below sees a consistent
             // snapshot.
-            foreach(KeyValuePair<string, List<Route>> e in list)
+            foreach(KeyValuePair<string, List<Route>> e in gatewayRoutes)
             {
                 GetNetwork(e.Key, e.Value);
             }
 
-            foreach (KeyValuePair<string, List<Route>> e in list)
+            foreach (KeyValuePair<string, List<Route>> e in gatewayRoutes)
             {
                 foreach (Route r in e.Value)
                 {
@@ -227,38 +226,38 @@ namespace Omron.Cxmw.Modules.Ppp
                 networks = browser.GetNetworks(gateway, true);
             }
         }
-        private void GetNetwork(string gateway, List<Route> route)
+        private void GetNetwork(string gateway, List<Route> routes)
         {
             try
             {
                 // If any route lost its network, the whole gateway list is re-browsed; otherwise
                 // each network is only refreshed.
-                bool flag = false;
-                foreach (Route r in route)
+                bool networkLost = false;
+                foreach (Route r in routes)
                 {
                     if (r.Network == null)
                     {
-                        flag = true;
+                        networkLost = true;
                         break;
                     }
                 }
-                if (flag)
+                if (networkLost)
                 {
-                    foreach (Route r in route)
+                    foreach (Route r in routes)
                     {
                         r.Network = null;
                     }
                     NetworkCollection networks = browser.GetNetworks(gateway, true);
                     // Networks are matched to routes by position, so this relies on the browser
                     // returning them in a stable order.
-                    for (int i = 0; i < route.Count; i++)
+                    for (int i = 0; i < routes.Count; i++)
                     {
-                        route[i].Network = networks.Item(i);
+                        routes[i].Network = networks.Item(i);
                     }
                 }
                 else
                 {
-                    foreach (Route r in route)
+                    foreach (Route r in routes)
                     {
                         r.Network.Refresh();
                     }
@@ -268,7 +267,7 @@ namespace Omron.Cxmw.Modules.Ppp
             {
                 // Any failure clears every network for this gateway, which forces a full re-browse
                 // on the next poll.
-                foreach (Route r in route)
+                foreach (Route r in routes)
                 {
                     r.Network = null;
                 }

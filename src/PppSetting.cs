@@ -76,8 +76,8 @@ namespace Omron.Cxmw.Modules.Ppp
 				foreach (DeviceSetting dev in device) {
 					// Groups are searched across all devices in order, regardless of device name
 					// or Pid, and the first pattern match decides the result.
-					string id = dev.GetGroupName(ProductName);
-					if (id != null) return id;
+					string name = dev.GetGroupName(ProductName);
+					if (name != null) return name;
 				}
 			}
 			return null;

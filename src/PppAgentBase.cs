@@ -40,7 +40,7 @@ namespace Omron.Cxmw.Modules.Ppp
         public PppAgentStatus Status
         {
             // Throws NotSupportedException if the current state does not override State.
-            get { return ((PppAgentStateBase)((PppAgentContextBase)mContext).CurrentState).State; }
+            get { return ((PppAgentStateBase)mContext.CurrentState).State; }
         }
 
         /// <summary>
